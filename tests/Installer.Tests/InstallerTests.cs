@@ -12,7 +12,7 @@ namespace Installer.Tests
     {
         private static readonly string Output = AppDomain.CurrentDomain.BaseDirectory;
         private static readonly string Stubs = Path.GetFullPath(Path.Combine(Output, "../../../../../stubs:"));
-        private readonly string scratch = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+        private readonly string scratch = Path.Combine(Output, Guid.NewGuid().ToString());
         private string shortcut => Path.Combine(scratch, "Microsoft/Windows/Start Menu/Programs/BRIVERIA Flip.lnk");
 
         private string Run(string arguments, string path)
